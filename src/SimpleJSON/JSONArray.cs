@@ -1,0 +1,118 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+
+namespace SimpleJSON
+{
+	public class JSONArray : JSONNode, IEnumerable
+	{
+		private List<JSONNode> m_List = new List<JSONNode>();
+		/// <summary>
+		/// An out-of-range read returns a lazy creator instead of throwing. An out-of-range write
+		/// appends, so writing index 5 on an empty array stores at index 0.
+		/// </summary>
+		public override JSONNode this[int aIndex]
+		{
+			get { 
+				if (aIndex<0 || aIndex >= m_List.Count)
+					return new JSONLazyCreator(this);
+				return m_List[aIndex]; 
+			}
+			set {
+				if (aIndex<0 || aIndex >= m_List.Count)
+					m_List.Add(value);
+				else
+					m_List[aIndex] = value;
+			}
+		}
+		/// <summary>
+		/// The key is ignored: reads give a lazy creator and writes append.
+		/// </summary>
+		public override JSONNode this[string aKey]
+		{
+			get { return new JSONLazyCreator(this); }
+			set {m_List.Add(value); }
+		}
+		public override int Count
+		{
+			get { return m_List.Count; }
+		}
+
+		public override void Add(string aKey, JSONNode aItem)
+		{
+			m_List.Add(aItem);
+		}
+		public override JSONNode Remove(int aIndex)
+		{
+			if (aIndex < 0 || aIndex >= m_List.Count) 
+				return null;
+			JSONNode tmp = m_List[aIndex];
+			m_List.RemoveAt(aIndex);
+			return tmp;
+		}
+		/// <summary>
+		/// Returns the argument whether or not it was in the list.
+		/// </summary>
+		public override JSONNode Remove(JSONNode aNode)
+		{
+			m_List.Remove(aNode);
+			return aNode;
+		}
+
+		public override IEnumerable<JSONNode> Childs
+		{
+			get
+			{
+				foreach(JSONNode N in m_List)
+				{
+					yield return N;
+				}
+			}
+		}
+		public IEnumerator GetEnumerator()
+		{
+			foreach(JSONNode N in m_List)
+			{
+				yield return N;
+			}
+		}
+
+		public override string ToString()
+		{
+			string tmp = "[ ";
+			foreach (JSONNode N in m_List)
+			{
+				// "[ " is 2 characters, so the separator starts only after the first element.
+				if (tmp.Length > 2)
+					tmp += ", ";
+				tmp += N.ToString();
+			}
+			tmp += " ]";
+			return tmp;
+		}
+		public override string ToString(string aPrefix)
+		{
+			string tmp = "[ ";
+			foreach (JSONNode N in m_List)
+			{
+				if (tmp.Length > 3)
+					tmp += ", ";
+				tmp += "\n" + aPrefix + "   ";
+				tmp += N.ToString(aPrefix+"   ");
+			}
+			tmp += "\n" + aPrefix + "]";
+			return tmp;
+		}
+		public override void Serialize (System.IO.BinaryWriter aWriter)
+		{
+			// Layout is the tag byte, an Int32 count, then each child in order.
+			aWriter.Write((byte)JSONBinaryTag.Array);
+			aWriter.Write(m_List.Count);
+			for (int i=0; i< m_List.Count; i++)
+			{
+				m_List[i].Serialize(aWriter);
+			}
+		}
+	}
+}
