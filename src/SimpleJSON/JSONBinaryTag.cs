@@ -1,0 +1,10 @@
+namespace SimpleJSON
+{
+	/// <summary>The tag byte that starts each node written by Serialize.</summary>
+	public enum JSONBinaryTag
+	{
+		Array = 1,
+		Class = 2,
+		Value = 3,
+	}
+}
