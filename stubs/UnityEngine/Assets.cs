@@ -154,6 +154,12 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return m_Fetch.IsCompleted; } }
+
+        /// <summary>A frame that waits on a download lasts up to its time for real.</summary>
+        internal bool WaitFor(float seconds)
+        {
+            return ((IAsyncResult)m_Fetch).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(seconds));
+        }
         public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { return isDone && !m_Fetch.IsCompletedSuccessfully ? m_Fetch.Exception.GetBaseException().Message : null; } }
         public byte[] bytes { get { return isDone && m_Fetch.IsCompletedSuccessfully ? m_Fetch.Result : new byte[0]; } }
