@@ -74,18 +74,29 @@ public class FortumoStore : MonoBehaviour {
         transform.parent.FindChild("20HintsPack/HintsLbl").GetComponent<UILabel>().text = GameManager.Instance._myLanguage.PACKS;
 		transform.parent.FindChild("20HintsPack/AmountLbl").GetComponent<UILabel>().text = GameManager.Instance._myLanguage.HINTS;
         
-		// These results are read but never written to the price labels, so the Fortumo shop shows
-		// blank prices.
+		// Each price the library fetched is shown in its item's price label.
 		string[] mainResult 	= mp.MpUtils.GetFetchedPriceData(mainPackServiceId, mainPackSecret);
         string[] goalKeeperResult 	= mp.MpUtils.GetFetchedPriceData(goalKeeperPackServiceId, goalKeeperPackSecret);
         string[] strikerResult 		= mp.MpUtils.GetFetchedPriceData(strikerPackServiceId, strikerPackSecret);
         string[] midFielderResult 	= mp.MpUtils.GetFetchedPriceData(midfielderPackServiceId, midfielderPackSecret);
         string[] unlockAllResult 	= mp.MpUtils.GetFetchedPriceData(unlockAllPackServiceId, unlockAllPackSecret);
 		string[] hintsResult 		= mp.MpUtils.GetFetchedPriceData(hintsServiceId, hintsInAppSecret);
+		ShowPrice("MainPack/Price", mainResult);
+		ShowPrice("GoalKeeperPack/Price", goalKeeperResult);
+		ShowPrice("StrikerPack/Price", strikerResult);
+		ShowPrice("MidFielderPack/Price", midFielderResult);
+		ShowPrice("UnlockAllPacks/Price", unlockAllResult);
+		ShowPrice("20HintsPack/PriceLbl", hintsResult);
 		
 		// Only the 20-hint bundle has a Fortumo service, so the larger bundles are hidden.
 		transform.parent.FindChild("50HintsPack").gameObject.SetActive(false);
 		transform.parent.FindChild("100HintsPack").gameObject.SetActive(false);
+    }
+	
+    void ShowPrice (string label, string[] priceData) {
+        if (priceData != null) {
+            transform.parent.FindChild(label).GetComponent<UILabel>().text = string.Join(" ", priceData);
+        }
     }
 	
     void Update () {

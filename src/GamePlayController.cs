@@ -492,19 +492,6 @@ public class GamePlayController : MonoBehaviour {
 			return;
 		}
 
-		// Hints are taken before a tile is found; if every matching tile is already placed, the
-		// cost is still paid and nothing is revealed.
-		GameManager.Instance._hintBalance -= GameManager.REVEAL_HINT_COST;
-
-		if(GameManager.STORE_TYPE != GameManager.STORE.SingTel)
-		{
-			Unibiller.DebitBalance("Hints", GameManager.REVEAL_HINT_COST);
-		}
-
-		PlayerPrefs.SetInt("hint_balance", GameManager.Instance._hintBalance);
-		
-		hintValLabel.GetComponent<UILabel>().text = GameManager.Instance._hintBalance.ToString();
-
 		// NGUITools.RandomRange is inclusive of both ends, so Count-1 picks any unfilled slot.
 		int _randomCorrectAnsBlock = NGUITools.RandomRange(0, correctIndex.Count-1);
 
@@ -525,6 +512,19 @@ public class GamePlayController : MonoBehaviour {
 					_answerBlock[correctIndex[_randomCorrectAnsBlock]].transform.FindChild("AnsChar").GetComponent<UILabel>().text = bottomArea.transform.GetChild(i).FindChild("OptChar").GetComponent<UILabel>().text;
 					
 					bottomArea.transform.GetChild(i).gameObject.SetActive(false);
+
+					// Hints are taken only when a letter is revealed; if every matching tile is
+					// already placed, nothing is revealed and nothing is paid.
+					GameManager.Instance._hintBalance -= GameManager.REVEAL_HINT_COST;
+
+					if(GameManager.STORE_TYPE != GameManager.STORE.SingTel)
+					{
+						Unibiller.DebitBalance("Hints", GameManager.REVEAL_HINT_COST);
+					}
+
+					PlayerPrefs.SetInt("hint_balance", GameManager.Instance._hintBalance);
+		
+					hintValLabel.GetComponent<UILabel>().text = GameManager.Instance._hintBalance.ToString();
 
 					// This reveal filled the last empty slot, so the answer is checked here; no
 					// tween runs, so AnimCompleted will not check it.
@@ -756,7 +756,7 @@ public class GamePlayController : MonoBehaviour {
 								break;
 
 			case "WhatsAppBtn":
-								GameManager.Instance.GoogleAnalytics.LogEvent("GamePlay", "Options", "Twitter button selected", 0);
+								GameManager.Instance.GoogleAnalytics.LogEvent("GamePlay", "Options", "WhatsApp button selected", 0);
 								GameAnalyticsSDK.GameAnalytics.NewDesignEvent("WhatsApp button selection");
 								GameManager.Instance.WhatsAppShareHelpGuess(TakeScreenshot());
 								break;
@@ -1162,9 +1162,8 @@ public class GamePlayController : MonoBehaviour {
 
 		if(_sharePopup != null)
 		{
-			// yield return does not end the coroutine, so the connection check and popup still
-			// follow even when a share popup is already open.
-			yield return false;
+			// Only one share popup is shown at a time.
+			yield break;
 		}
 
 		// The request only checks that the network is reachable; its content is not used.

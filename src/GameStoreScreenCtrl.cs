@@ -121,19 +121,19 @@ public class GameStoreScreenCtrl : MonoBehaviour {
 		transform.FindChild("RestorePurchaseBtn/Label").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.RESTORE_PURCHASES;
 		transform.FindChild("MainPack/UnlockPackLbl").GetComponent<UILabel>().text 				= GameManager.Instance._myLanguage.UNLOCK;
 		transform.FindChild("MainPack/PackLbl").GetComponent<UILabel>().text 					= GameManager.Instance._myLanguage.PACKS;
-		// Pack name labels do not match the child names (GoalKeeperPack shows CAPTION,
-		// MidFielderPack shows BATSMEN, StrikerPack shows BOWLERS); keep this pairing in line with
-		// the products bought in RemoveConfirmationPopup.
+		// Pack name labels name the pack each item buys (GoalKeeperPack BATSMEN, MidFielderPack
+		// BOWLERS, StrikerPack CAPTION); keep this pairing in line with the products bought in
+		// RemoveConfirmationPopup.
 		transform.FindChild("MainPack/PackNameLbl").GetComponent<UILabel>().text 				= GameManager.Instance._myLanguage.MAIN.ToUpper();
 		transform.FindChild("GoalKeeperPack/UnlockPackLbl").GetComponent<UILabel>().text 		= GameManager.Instance._myLanguage.UNLOCK;
 		transform.FindChild("GoalKeeperPack/PackLbl").GetComponent<UILabel>().text				= GameManager.Instance._myLanguage.PACKS;
-		transform.FindChild("GoalKeeperPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.CAPTION.ToUpper();
+		transform.FindChild("GoalKeeperPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.BATSMEN.ToUpper();
 		transform.FindChild("MidFielderPack/UnlockPackLbl").GetComponent<UILabel>().text 		= GameManager.Instance._myLanguage.UNLOCK;
 		transform.FindChild("MidFielderPack/PackLbl").GetComponent<UILabel>().text 				= GameManager.Instance._myLanguage.PACKS;
-		transform.FindChild("MidFielderPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.BATSMEN.ToUpper();
+		transform.FindChild("MidFielderPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.BOWLERS.ToUpper();
 		transform.FindChild("StrikerPack/UnlockPackLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.UNLOCK;
 		transform.FindChild("StrikerPack/PackLbl").GetComponent<UILabel>().text 				 = GameManager.Instance._myLanguage.PACKS;
-		transform.FindChild("StrikerPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.BOWLERS.ToUpper();
+		transform.FindChild("StrikerPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.CAPTION.ToUpper();
 
         // Language 2 on the Pixtel store uses one French sentence for Unlock All and merges
         // "unlock" and "packs" into one label per pack.
@@ -144,9 +144,9 @@ public class GameStoreScreenCtrl : MonoBehaviour {
             transform.FindChild("UnlockAllPacks/PackLbl").GetComponent<UILabel>().text = string.Empty;
 			
 			transform.FindChild("MainPack/PackNameLbl").GetComponent<UILabel>().text 				= GameManager.Instance._myLanguage.MAIN;
-			transform.FindChild("GoalKeeperPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.CAPTION;
-			transform.FindChild("MidFielderPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.BATSMEN;
-			transform.FindChild("StrikerPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.BOWLERS;
+			transform.FindChild("GoalKeeperPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.BATSMEN;
+			transform.FindChild("MidFielderPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.BOWLERS;
+			transform.FindChild("StrikerPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.CAPTION;
 			
 
 			transform.FindChild("MainPack/PackLbl").GetComponent<UILabel>().text 				= string.Empty;

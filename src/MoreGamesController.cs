@@ -88,11 +88,8 @@ public class MoreGamesController : MonoBehaviour {
                                     Application.OpenURL (GameManager.Instance.MoreGamesList [i].ios_link);
                                 }
                             }
-                            GameManager.Instance.GoogleAnalytics.LogEvent ("MoreGames", "GTCS", "GTCS button selected", 0);
-                            // The GameAnalytics event name differs from the Google Analytics label
-                            // sent just above, so the two reports will not share the same name for
-                            // this button.
-                            GameAnalyticsSDK.GameAnalytics.NewDesignEvent ("MoreGames:GTIB:GTIB button selected");
+                            GameManager.Instance.GoogleAnalytics.LogEvent ("MoreGames", "GTFS", "GTFS button selected", 0);
+                            GameAnalyticsSDK.GameAnalytics.NewDesignEvent ("MoreGames:GTFS:GTFS button selected");
                             break;
                         }
                     }
@@ -115,7 +112,7 @@ public class MoreGamesController : MonoBehaviour {
                                 }
                             }
                             GameManager.Instance.GoogleAnalytics.LogEvent ("MoreGames", "GTBF", "GTBF button selected", 0);
-                            GameAnalyticsSDK.GameAnalytics.NewDesignEvent ("MoreGames:GTBG:GTBF button selected");
+                            GameAnalyticsSDK.GameAnalytics.NewDesignEvent ("MoreGames:GTBF:GTBF button selected");
                             break;
                         }
                     }

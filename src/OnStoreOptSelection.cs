@@ -29,7 +29,7 @@ public class OnStoreOptSelection : MonoBehaviour {
 			// Product keys are assigned as written here and need not match the object names.
 			transform.parent.GetComponent<GameStoreScreenCtrl>().selectedOpt = "batsmen";
 		} else if (name == "MidFielderPack") {
-			transform.parent.GetComponent<GameStoreScreenCtrl>().selectedOpt = "bowler";
+			transform.parent.GetComponent<GameStoreScreenCtrl>().selectedOpt = "bowlers";
 		} else if (name == "StrikerPack") {
 			transform.parent.GetComponent<GameStoreScreenCtrl>().selectedOpt = "captain";
 		} else if (name == "UnlockAllPacks") {
