@@ -36,7 +36,8 @@ public class UnlockTests : GameTest
         SavedProgress(15, 15, 1);
         Start();
         Play();
-        Do("click GamePlayContent/ConfirmationContent/NoBtn");
+        // The share offer first checks the internet; a frame waits on it for real.
+        Do("click GamePlayContent/ConfirmationContent/NoBtn", "wait 3");
         Assert.True(Shown("GamePlayContent/SharePopup"));
         GamePlayController play = game.Find("GamePlayContent").GetComponent<GamePlayController>();
         play.StartCoroutine("AddSharePopup", "again");
@@ -65,7 +66,8 @@ public class UnlockTests : GameTest
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9");
         Start();
         Play();
-        Do("click GamePlayContent/ConfirmationContent/NoBtn");
+        // The share offer first checks the internet; a frame waits on it for real.
+        Do("click GamePlayContent/ConfirmationContent/NoBtn", "wait 3");
         Assert.Equal("Please check your net connection.", Offer);
         Assert.False(Shown("GamePlayContent/SharePopup"));
     }

@@ -150,7 +150,20 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            m_Fetch = url.StartsWith("file://") ? Task.Run(() => File.ReadAllBytes(new Uri(url).LocalPath)) : new HttpClient().GetByteArrayAsync(url);
+            m_Fetch = url.StartsWith("file://") ? ReadFile(new Uri(url).LocalPath) : new HttpClient().GetByteArrayAsync(url);
+        }
+
+        /// <summary>A file on this machine is read at once.</summary>
+        static Task<byte[]> ReadFile(string path)
+        {
+            try
+            {
+                return Task.FromResult(File.ReadAllBytes(path));
+            }
+            catch (Exception e)
+            {
+                return Task.FromException<byte[]>(e);
+            }
         }
 
         public bool isDone { get { return m_Fetch.IsCompleted; } }

@@ -32,12 +32,11 @@ namespace UnityEngine
         /// Copies the object's tree with its components and their public fields; fields that point
         /// inside the copied tree are pointed at the copy. The copy is named "name(Clone)".
         /// </summary>
-        public static T Instantiate<T>(T original) where T : Object
+        public static GameObject Instantiate(GameObject original)
         {
-            GameObject source = original is Component ? ((Component)(Object)original).gameObject : (GameObject)(Object)original;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
-            GameObject copy = GameObject.Copy(source, null, map);
-            copy.name = source.name + "(Clone)";
+            GameObject copy = GameObject.Copy(original, null, map);
+            copy.name = original.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in map)
             {
                 if (!(pair.Key is Component) || pair.Key is Transform) continue;
@@ -52,7 +51,7 @@ namespace UnityEngine
                 }
             }
             PlayerLoop.Awaken(copy);
-            return (T)map[original];
+            return copy;
         }
 
         public static bool operator ==(Object a, Object b)
