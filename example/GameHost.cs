@@ -69,7 +69,7 @@ public class GameHost
     public string Show()
     {
         StringBuilder screen = new StringBuilder();
-        screen.AppendLine("Background " + Describe(background));
+        screen.AppendLine("Background" + Describe(background));
         foreach (Transform child in Children(gtfs.transform)) ShowTree(child, child.name, screen);
         if (UniRate.Instance.isPrompting) screen.AppendLine("Rate dialog: " + UniRate.Instance.message + " [rate / remind / decline]");
         return screen.ToString();

@@ -20,7 +20,8 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            Console.WriteLine("> " + line);
+            // Typed commands are on the screen already; piped ones are echoed.
+            if (Console.IsInputRedirected) Console.WriteLine("> " + line);
             if (!game.Execute(line, Console.Out)) break;
         }
     }
