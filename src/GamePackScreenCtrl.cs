@@ -47,10 +47,12 @@ public class GamePackScreenCtrl : MonoBehaviour {
             return;
         }
         // Destroyed at once so that the loop below no longer counts it among the children it
-        // re-enables.
+        // re-enables; the back button stays as Start left it.
         DestroyImmediate (_gameStoreContent);
         _gameStoreContent = null;
         for (int i = 0; i < transform.childCount; i++) {
+            if (transform.GetChild(i).name == "BackBtn" && Application.platform != RuntimePlatform.IPhonePlayer)
+                continue;
             transform.GetChild(i).gameObject.SetActive(true);
         }
     }

@@ -1146,6 +1146,7 @@ public class GamePlayController : MonoBehaviour {
 		Destroy(renderTexture);
 
 		byte[] bytes = screenShot.EncodeToPNG();
+		Destroy(screenShot);
 
 		// Always writes the same file, so each screenshot overwrites the last.
 		string filename = Application.persistentDataPath + "/GTCS.png";

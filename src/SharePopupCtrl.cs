@@ -51,6 +51,7 @@ public class SharePopupCtrl : MonoBehaviour {
         RenderTexture.active = null;
         Destroy(RTT);
         byte[] byteBuffer = image.EncodeToPNG();
+        Destroy(image);
         // Each call overwrites the same file, so only the most recent logo is kept.
         string imgPath = Application.persistentDataPath + "/GTCS.png";
         File.WriteAllBytes(imgPath, byteBuffer);
