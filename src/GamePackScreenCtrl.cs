@@ -18,7 +18,7 @@ public class GamePackScreenCtrl : MonoBehaviour {
         if (Application.platform == RuntimePlatform.IPhonePlayer) {
             transform.FindChild ("BackBtn").gameObject.SetActive (true);
         }
-        CheckForNewLevlesAllPacks ();
+        CheckForNewLevelsAllPacks ();
     }
 
     public void AddGameStoreContent() {
@@ -63,43 +63,43 @@ public class GamePackScreenCtrl : MonoBehaviour {
     /// levels, asks for new levels. For example, 20 built-in and 5 downloaded levels with progress
     /// 25 triggers the check.
     /// </summary>
-    private void CheckForNewLevlesAllPacks () {
-        string part = "main";
-        TextAsset t = (TextAsset)Resources.Load (part + "/data", typeof(TextAsset));
-        JSONNode q = JSON.Parse (t.text);
-        int a = q.Count + GameManager.Instance.myAssetBundleManager.GetNumDownloadedLevels (part);
+    private void CheckForNewLevelsAllPacks () {
+        string pack = "main";
+        TextAsset levelDataTxt = (TextAsset)Resources.Load (pack + "/data", typeof(TextAsset));
+        JSONNode levelDataJSON = JSON.Parse (levelDataTxt.text);
+        int numLevels = levelDataJSON.Count + GameManager.Instance.myAssetBundleManager.GetNumDownloadedLevels (pack);
         // A pack with no saved progress reads as 0, so it triggers a check only if it has no
         // levels at all.
-        int b = PlayerPrefs.GetInt (part);
-        if (b >= a) {
-            GameManager.Instance.myAssetBundleManager.CheckForNewLevels (part, b);
+        int savedLevel = PlayerPrefs.GetInt (pack);
+        if (savedLevel >= numLevels) {
+            GameManager.Instance.myAssetBundleManager.CheckForNewLevels (pack, savedLevel);
         }
         else {
-            part = "batsmen";
-            t = (TextAsset)Resources.Load (part + "/data", typeof(TextAsset));
-            q = JSON.Parse (t.text);
-            a = q.Count + GameManager.Instance.myAssetBundleManager.GetNumDownloadedLevels (part);
-            b = PlayerPrefs.GetInt (part);
-            if (b >= a) {
-                GameManager.Instance.myAssetBundleManager.CheckForNewLevels (part, b);
+            pack = "batsmen";
+            levelDataTxt = (TextAsset)Resources.Load (pack + "/data", typeof(TextAsset));
+            levelDataJSON = JSON.Parse (levelDataTxt.text);
+            numLevels = levelDataJSON.Count + GameManager.Instance.myAssetBundleManager.GetNumDownloadedLevels (pack);
+            savedLevel = PlayerPrefs.GetInt (pack);
+            if (savedLevel >= numLevels) {
+                GameManager.Instance.myAssetBundleManager.CheckForNewLevels (pack, savedLevel);
             }
             else {
-                part = "bowlers";
-                t = (TextAsset)Resources.Load (part + "/data", typeof(TextAsset));
-                q = JSON.Parse (t.text);
-                a = q.Count + GameManager.Instance.myAssetBundleManager.GetNumDownloadedLevels (part);
-                b = PlayerPrefs.GetInt (part);
-                if (b >= a) {
-                    GameManager.Instance.myAssetBundleManager.CheckForNewLevels (part, b);
+                pack = "bowlers";
+                levelDataTxt = (TextAsset)Resources.Load (pack + "/data", typeof(TextAsset));
+                levelDataJSON = JSON.Parse (levelDataTxt.text);
+                numLevels = levelDataJSON.Count + GameManager.Instance.myAssetBundleManager.GetNumDownloadedLevels (pack);
+                savedLevel = PlayerPrefs.GetInt (pack);
+                if (savedLevel >= numLevels) {
+                    GameManager.Instance.myAssetBundleManager.CheckForNewLevels (pack, savedLevel);
                 }
                 else {
-                    part = "captain";
-                    t = (TextAsset)Resources.Load (part + "/data", typeof(TextAsset));
-                    q = JSON.Parse (t.text);
-                    a = q.Count + GameManager.Instance.myAssetBundleManager.GetNumDownloadedLevels (part);
-                    b = PlayerPrefs.GetInt (part);
-                    if (b >= a) {
-                        GameManager.Instance.myAssetBundleManager.CheckForNewLevels (part, b);
+                    pack = "captain";
+                    levelDataTxt = (TextAsset)Resources.Load (pack + "/data", typeof(TextAsset));
+                    levelDataJSON = JSON.Parse (levelDataTxt.text);
+                    numLevels = levelDataJSON.Count + GameManager.Instance.myAssetBundleManager.GetNumDownloadedLevels (pack);
+                    savedLevel = PlayerPrefs.GetInt (pack);
+                    if (savedLevel >= numLevels) {
+                        GameManager.Instance.myAssetBundleManager.CheckForNewLevels (pack, savedLevel);
                     }
                 }
             }
@@ -133,7 +133,7 @@ public class GamePackScreenCtrl : MonoBehaviour {
                 transform.FindChild("DownloadProgress").GetComponent<UILabel>().text = GameManager.Instance._myLanguage.NEW_LEVELS_LOADED;
                 // Once a download finishes, the check is run again so the next finished pack can
                 // be looked at.
-                CheckForNewLevlesAllPacks();
+                CheckForNewLevelsAllPacks();
             break;
             case MyAssetBundleManager.STATES.NoNewLevels:
                 transform.FindChild("DownloadProgress").GetComponent<UILabel>().text = GameManager.Instance._myLanguage.NO_NEW_LEVELS;

@@ -68,7 +68,7 @@ public class MoreGamesController : MonoBehaviour {
             else {
                 // Set only by the GTIB branch, when the link for the current store or platform is
                 // "*".
-                bool flag = false;
+                bool comingSoon = false;
                 if (objName == "MoreGames_GTFS") {
                     for (int i = 0; i < GameManager.Instance.MoreGamesList.Count; i++) {
                         if (GameManager.Instance.MoreGamesList[i].name == "gtfs") {
@@ -173,7 +173,7 @@ public class MoreGamesController : MonoBehaviour {
                                     Application.OpenURL (GameManager.Instance.MoreGamesList[i].amz_link);
                                 }
                                 else {
-                                    flag = true;
+                                    comingSoon = true;
                                 }
                             }
                             else {
@@ -182,7 +182,7 @@ public class MoreGamesController : MonoBehaviour {
                                         Application.OpenURL (GameManager.Instance.MoreGamesList[i].and_link);
                                     }
                                     else {
-                                        flag = true;
+                                        comingSoon = true;
                                     }
                                 }
                                 else if (Application.platform == RuntimePlatform.WP8Player) {
@@ -190,7 +190,7 @@ public class MoreGamesController : MonoBehaviour {
                                         Application.OpenURL (GameManager.Instance.MoreGamesList[i].wp8_link);
                                     }
                                     else {
-                                        flag = true;
+                                        comingSoon = true;
                                     }
                                 }
                                 else { //IOS
@@ -198,14 +198,14 @@ public class MoreGamesController : MonoBehaviour {
                                         Application.OpenURL (GameManager.Instance.MoreGamesList[i].ios_link);
                                     }
                                     else {
-                                        flag = true;
+                                        comingSoon = true;
                                     }
                                 }
 
                             }
                             // This runs inside the loop before the break, so at most one popup is
                             // added per click.
-                            if (flag) {
+                            if (comingSoon) {
                                 _confirmationPopup = NGUITools.AddChild (gameObject, GameConfirmationPrefab);
                                 _confirmationPopup.name = "ConfirmationContent";
                                 _confirmationPopup.GetComponent<NotificationPopupCtrl> ().UpdateNotificationPopup ("Stay tuned, Coming soon!", "Ok");
