@@ -7,7 +7,7 @@ public class AnswerBlockController : MonoBehaviour {
 	/// </summary>
 	void OnClick () {
 		
-		transform.GetComponent<UIButtonSound>().enabled = transform.FindChild("AnsChar").GetComponent<UILabel>().text.Length>0? true: false;
+		transform.GetComponent<UIButtonSound>().enabled = transform.FindChild("AnsChar").GetComponent<UILabel>().text.Length>0;
 		
 		if(name=="AnsBlock_") return;  // if empty block return
 		

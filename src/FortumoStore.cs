@@ -110,9 +110,8 @@ public class FortumoStore : MonoBehaviour {
 		
         if (broadcastMessageId > 0){
             // The callback runs later, so crediting happens outside this frame's Update.
-            mp.MpUtils.QueryPaymentResponse(broadcastMessageId, (mp.PaymentResponse response) => {
-                if (response != null) {
-                    mp.PaymentResponse paymentResponse = (mp.PaymentResponse) response;
+            mp.MpUtils.QueryPaymentResponse(broadcastMessageId, (mp.PaymentResponse paymentResponse) => {
+                if (paymentResponse != null) {
                     // Only billed responses credit anything; pending or failed ones are ignored.
                     if (paymentResponse.billingStatus == mp.MessageStatus.Billed) {
                         Debug.Log ("Fortumo::PurchaseSuccess " + paymentResponse.serviceId + " " + paymentResponse.productName);

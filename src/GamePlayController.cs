@@ -67,7 +67,7 @@ public class GamePlayController : MonoBehaviour {
 			return;
 		}
 
-		_autoShakeHintButtonTimer += 1 * Time.deltaTime;
+		_autoShakeHintButtonTimer += Time.deltaTime;
 
 		// After 30 seconds without input the reveal button starts pulsing; any tile tap or option
 		// resets it through RemoveAutoHintAnimation.
@@ -98,9 +98,9 @@ public class GamePlayController : MonoBehaviour {
 		{
 			LevelData _levelData = new LevelData();
 
-			_levelData.optName = (string) _levelDataTreeJSON[i]["name"];
-			_levelData.ansName = (string) _levelDataTreeJSON[i]["full_name"];
-			_levelData.fullName = (string) _levelDataTreeJSON[i]["complete_name"];
+			_levelData.optName = _levelDataTreeJSON[i]["name"];
+			_levelData.ansName = _levelDataTreeJSON[i]["full_name"];
+			_levelData.fullName = _levelDataTreeJSON[i]["complete_name"];
 
 			_levelsData.Add(_levelData);
 		}
@@ -200,7 +200,6 @@ public class GamePlayController : MonoBehaviour {
 
 		float _localPosX = 0f;
 		float _localPosY = 0f;
-		int _tagIndex = 0;
 		int _answerBlockLinePadding = 5;
 		
 		for(int i = 0; i < _firstWord.Length; i++)
@@ -208,7 +207,6 @@ public class GamePlayController : MonoBehaviour {
 			GameObject _ansObj = NGUITools.AddChild(firstLineArea, AnswerContainerPrefab);
 			_ansObj.transform.localPosition = new Vector3(_localPosX, _localPosY, AnswerContainerPrefab.transform.localPosition.z);
 			_ansObj.name = "AnsBlock_";
-			_tagIndex ++;
 
 			_localPosX += 50 + _answerBlockLinePadding;
 
@@ -235,7 +233,6 @@ public class GamePlayController : MonoBehaviour {
 				GameObject _ansObj = NGUITools.AddChild(secondLineArea, AnswerContainerPrefab);
 				_ansObj.transform.localPosition = new Vector3(_localPosX, _localPosY, AnswerContainerPrefab.transform.localPosition.z);
 				_ansObj.name = "AnsBlock_";
-				_tagIndex ++;
 
 				_localPosX += 50 + _answerBlockLinePadding;
 
@@ -429,11 +426,11 @@ public class GamePlayController : MonoBehaviour {
 		{
 			_wrongOptionBlockList[0].gameObject.SetActive(false);
 
-			GameManager.Instance._hintBalance -= 10;
+			GameManager.Instance._hintBalance -= GameManager.BOMB_HINT_COST;
 
 			if(GameManager.STORE_TYPE != GameManager.STORE.SingTel)
 			{
-				Unibiller.DebitBalance("Hints", 10);
+				Unibiller.DebitBalance("Hints", GameManager.BOMB_HINT_COST);
 			}
 
 			PlayerPrefs.SetInt("hint_balance", GameManager.Instance._hintBalance);
@@ -568,12 +565,10 @@ public class GamePlayController : MonoBehaviour {
 		Debug.Log(tween.gameObject.name);
 
 		int _ansBlockIndex = 0;
-		string _ansFinalTxt = string.Empty;
 		
 		// The flying tile's name is "OptBlock_<i>&<answerIndex>"; the part after '&' is the answer
 		// block slot it is landing in, the part before is the option block it came from.
 		_ansBlockIndex = int.Parse(tween.gameObject.name.Substring(tween.gameObject.name.IndexOf("&")+1));
-		_ansFinalTxt = tween.gameObject.name.Substring(0, tween.gameObject.name.IndexOf("&"));
 
 		_answerBlock[_ansBlockIndex].transform.FindChild("AnsChar").GetComponent<UILabel>().gameObject.SetActive(true);
 
@@ -680,7 +675,7 @@ public class GamePlayController : MonoBehaviour {
 				_answerBlock[i].transform.FindChild("AnsChar").GetComponent<TweenPosition>().enabled = true;
 			}
 			else{
-				_answerBlock[i].transform.FindChild("AnsChar").GetComponent<UILabel>().color = new Color32((byte)255, (byte)206, (byte)0, (byte)255);
+				_answerBlock[i].transform.FindChild("AnsChar").GetComponent<UILabel>().color = new Color32(255, 206, 0, 255);
 				//  remove animation
 				if(_answerBlock[i].transform.FindChild("AnsChar").GetComponent<TweenPosition>().enabled)
 				{
@@ -1114,8 +1109,6 @@ public class GamePlayController : MonoBehaviour {
 
 	public string TakeScreenshot()
 	{
-		float BoundPadding = 0f;
-		float widthAdjust = 72;
 		Bounds b = NGUIMath.CalculateAbsoluteWidgetBounds(guessImg.transform);
 		// Finds the screen rectangle covered by the guessed image so only that part is read back
 		// from the render.
@@ -1125,9 +1118,6 @@ public class GamePlayController : MonoBehaviour {
 		int width = (int)(max.x - min.x);
 		int height = (int)(max.y - min.y);
 		Rect captureZone = new Rect(min.x, min.y, width, height);
-
-		float _width = BoundPadding + width;
-		float _height = widthAdjust + height;
 
 		RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, 24);
 		// The camera is expected three parents above this object; it renders into a full screen

@@ -219,7 +219,7 @@ public class GameStoreScreenCtrl : MonoBehaviour {
         }
         else if (GameManager.STORE_TYPE == GameManager.STORE.Pixtel)
         {
-            UnityEngine.Debug.Log("GameManager.STORE_TYPE == GameManager.STORE.Pixtel");
+            Debug.Log("GameManager.STORE_TYPE == GameManager.STORE.Pixtel");
             transform.FindChild("20HintsPack/PriceLbl").GetComponent<UILabel>().text = string.Empty;
             transform.FindChild("50HintsPack/PriceLbl").GetComponent<UILabel>().text = string.Empty;
             transform.FindChild("100HintsPack/PriceLbl").GetComponent<UILabel>().text = string.Empty;

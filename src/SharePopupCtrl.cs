@@ -16,8 +16,6 @@ public class SharePopupCtrl : MonoBehaviour {
     }
 
     public string TakeLogoScreenshot () {
-        float x = 0;
-        float y = 220;
         Bounds logoBounds = NGUIMath.CalculateAbsoluteWidgetBounds (logo.transform);
         // Widget bounds are in world space; they are turned into screen pixels to get the crop
         // rectangle.
@@ -27,12 +25,9 @@ public class SharePopupCtrl : MonoBehaviour {
         int height = (int)(screenMax.y - screenMin.y);
         Rect rec = new Rect(screenMin.x, screenMin.y, width, height);
 
-        float pivotX = x + width;
-        float pivotY = y + height;
-
         // Renders the whole screen into an off-screen target, then reads back only the logo
         // rectangle.
-        RenderTexture RTT = new RenderTexture((int)Screen.width, (int)Screen.height, 24);
+        RenderTexture RTT = new RenderTexture(Screen.width, Screen.height, 24);
         //apply it to the camera.
         Camera camUI = transform.parent.parent.parent.parent.GetComponent<Camera>();
         camUI.targetTexture = RTT;
