@@ -128,7 +128,7 @@ public class FortumoStore : MonoBehaviour {
 						}
 						
                         if (string.Equals(paymentResponse.serviceId, strikerPackServiceId)) {
-							GameManager.Instance.CreditIAPToPlayer(GameManager.UNLOCK_CAPTION_PACK);
+							GameManager.Instance.CreditIAPToPlayer(GameManager.UNLOCK_CAPTAIN_PACK);
 						}
 						
                         if (string.Equals(paymentResponse.serviceId, unlockAllPackServiceId)) {
@@ -174,8 +174,8 @@ public class FortumoStore : MonoBehaviour {
                 purchaseFromFortumo(midfielderPackServiceId, midfielderPackSecret, midfielderPackName, GameManager.Instance._myLanguage.UNLOCK_BOWLER_PACK, false);
                 break;
 				
-            case GameManager.UNLOCK_CAPTION_PACK:
-                purchaseFromFortumo(strikerPackServiceId, strikerPackSecret, strikerPackName, GameManager.Instance._myLanguage.UNLOCK_CAPTION_PACK, false);
+            case GameManager.UNLOCK_CAPTAIN_PACK:
+                purchaseFromFortumo(strikerPackServiceId, strikerPackSecret, strikerPackName, GameManager.Instance._myLanguage.UNLOCK_CAPTAIN_PACK, false);
                 break;
 				
             case GameManager.UNLOCK_ALL_PACKS:
@@ -192,7 +192,7 @@ public class FortumoStore : MonoBehaviour {
         restorePurchaseFromFortumo(mainPackServiceId, mainPackSecret, mainPackName, GameManager.COMPLETE_IN_APP_PRODUCT_ID);
         restorePurchaseFromFortumo(goalKeeperPackServiceId, goalKeeperPackSecret, goalKeeperPackName, GameManager.UNLOCK_BATSMEN_PACK);
         restorePurchaseFromFortumo(midfielderPackServiceId, midfielderPackSecret, midfielderPackName, GameManager.UNLOCK_BOWLER_PACK);
-        restorePurchaseFromFortumo(strikerPackServiceId, strikerPackSecret, strikerPackName, GameManager.UNLOCK_CAPTION_PACK);
+        restorePurchaseFromFortumo(strikerPackServiceId, strikerPackSecret, strikerPackName, GameManager.UNLOCK_CAPTAIN_PACK);
         restorePurchaseFromFortumo(unlockAllPackServiceId, unlockAllPackSecret, unlockAllPackName, GameManager.UNLOCK_ALL_PACKS);
     }
 	

@@ -20,7 +20,7 @@ public class GameManager : MonoBehaviour {
     public const string COMPLETE_IN_APP_PRODUCT_ID = "unlock_main_pack";
     public const string UNLOCK_BATSMEN_PACK = "unlock_batsmen_pack";
     public const string UNLOCK_BOWLER_PACK = "unlock_bowlers_pack";
-    public const string UNLOCK_CAPTION_PACK = "unlock_captain_pack";
+    public const string UNLOCK_CAPTAIN_PACK = "unlock_captain_pack";
     public const string UNLOCK_ALL_PACKS = "unlock_all_packs";
     public const string HINT_PRODUCT_ID = "hints_20";
     public const string HINT_50_PRODUCT_ID = "hints_50";
@@ -195,7 +195,7 @@ public class GameManager : MonoBehaviour {
         if (productId == UNLOCK_BOWLER_PACK || productId == UNLOCK_ALL_PACKS) {
             PlayerPrefs.SetInt("bowlers_unlock_levels", 999);
         }
-        if (productId == UNLOCK_CAPTION_PACK || productId == UNLOCK_ALL_PACKS) {
+        if (productId == UNLOCK_CAPTAIN_PACK || productId == UNLOCK_ALL_PACKS) {
             PlayerPrefs.SetInt("captain_unlock_levels", 999);
         }
         if (productId == HINT_PRODUCT_ID) {

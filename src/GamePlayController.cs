@@ -1101,7 +1101,7 @@ public class GamePlayController : MonoBehaviour {
 		} else if(GameManager.Instance.selectedCategory == "bowlers") {
 			AddConfirmationPopup(GameManager.Instance._myLanguage.UNLOCK_ALL_BOWLERS_PACK, GameManager.Instance._myLanguage.YES, GameManager.Instance._myLanguage.NO);
 		} else if(GameManager.Instance.selectedCategory == "captain") {
-			AddConfirmationPopup(GameManager.Instance._myLanguage.UNLOCK_ALL_CAPTION_PACK, GameManager.Instance._myLanguage.YES, GameManager.Instance._myLanguage.NO);
+			AddConfirmationPopup(GameManager.Instance._myLanguage.UNLOCK_ALL_CAPTAIN_PACK, GameManager.Instance._myLanguage.YES, GameManager.Instance._myLanguage.NO);
 		}
 		
 	}

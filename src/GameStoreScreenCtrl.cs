@@ -51,7 +51,7 @@ public class GameStoreScreenCtrl : MonoBehaviour {
 				}else if(selectedOpt == "bowlers"){
 					GameManager.Instance.BuyIAP(GameManager.UNLOCK_BOWLER_PACK);
 				}else if(selectedOpt == "captain"){
-					GameManager.Instance.BuyIAP(GameManager.UNLOCK_CAPTION_PACK);
+					GameManager.Instance.BuyIAP(GameManager.UNLOCK_CAPTAIN_PACK);
 				}else if(selectedOpt == "all_packs"){
 					GameManager.Instance.BuyIAP(GameManager.UNLOCK_ALL_PACKS);
 				}else if(selectedOpt == "hints_20"){
@@ -122,7 +122,7 @@ public class GameStoreScreenCtrl : MonoBehaviour {
 		transform.FindChild("MainPack/UnlockPackLbl").GetComponent<UILabel>().text 				= GameManager.Instance._myLanguage.UNLOCK;
 		transform.FindChild("MainPack/PackLbl").GetComponent<UILabel>().text 					= GameManager.Instance._myLanguage.PACKS;
 		// Pack name labels name the pack each item buys (GoalKeeperPack BATSMEN, MidFielderPack
-		// BOWLERS, StrikerPack CAPTION); keep this pairing in line with the products bought in
+		// BOWLERS, StrikerPack CAPTAIN); keep this pairing in line with the products bought in
 		// RemoveConfirmationPopup.
 		transform.FindChild("MainPack/PackNameLbl").GetComponent<UILabel>().text 				= GameManager.Instance._myLanguage.MAIN.ToUpper();
 		transform.FindChild("GoalKeeperPack/UnlockPackLbl").GetComponent<UILabel>().text 		= GameManager.Instance._myLanguage.UNLOCK;
@@ -133,7 +133,7 @@ public class GameStoreScreenCtrl : MonoBehaviour {
 		transform.FindChild("MidFielderPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.BOWLERS.ToUpper();
 		transform.FindChild("StrikerPack/UnlockPackLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.UNLOCK;
 		transform.FindChild("StrikerPack/PackLbl").GetComponent<UILabel>().text 				 = GameManager.Instance._myLanguage.PACKS;
-		transform.FindChild("StrikerPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.CAPTION.ToUpper();
+		transform.FindChild("StrikerPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.CAPTAIN.ToUpper();
 
         // Language 2 on the Pixtel store uses one French sentence for Unlock All and merges
         // "unlock" and "packs" into one label per pack.
@@ -146,7 +146,7 @@ public class GameStoreScreenCtrl : MonoBehaviour {
 			transform.FindChild("MainPack/PackNameLbl").GetComponent<UILabel>().text 				= GameManager.Instance._myLanguage.MAIN;
 			transform.FindChild("GoalKeeperPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.BATSMEN;
 			transform.FindChild("MidFielderPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.BOWLERS;
-			transform.FindChild("StrikerPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.CAPTION;
+			transform.FindChild("StrikerPack/PackNameLbl").GetComponent<UILabel>().text 			= GameManager.Instance._myLanguage.CAPTAIN;
 			
 
 			transform.FindChild("MainPack/PackLbl").GetComponent<UILabel>().text 				= string.Empty;
@@ -214,7 +214,7 @@ public class GameStoreScreenCtrl : MonoBehaviour {
 			transform.FindChild("MainPack/Price").GetComponent<UILabel>().text 				= Unibiller.GetPurchasableItemById(GameManager.COMPLETE_IN_APP_PRODUCT_ID).localizedPriceString;	
 			transform.FindChild("GoalKeeperPack/Price").GetComponent<UILabel>().text 		= Unibiller.GetPurchasableItemById(GameManager.UNLOCK_BATSMEN_PACK).localizedPriceString;	
 			transform.FindChild("MidFielderPack/Price").GetComponent<UILabel>().text 		= Unibiller.GetPurchasableItemById(GameManager.UNLOCK_BOWLER_PACK).localizedPriceString;
-			transform.FindChild("StrikerPack/Price").GetComponent<UILabel>().text 			= Unibiller.GetPurchasableItemById(GameManager.UNLOCK_CAPTION_PACK).localizedPriceString;	
+			transform.FindChild("StrikerPack/Price").GetComponent<UILabel>().text 			= Unibiller.GetPurchasableItemById(GameManager.UNLOCK_CAPTAIN_PACK).localizedPriceString;	
 			transform.FindChild("UnlockAllPacks/Price").GetComponent<UILabel>().text 		= Unibiller.GetPurchasableItemById(GameManager.UNLOCK_ALL_PACKS).localizedPriceString;
         }
         else if (GameManager.STORE_TYPE == GameManager.STORE.Pixtel)

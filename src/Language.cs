@@ -17,7 +17,7 @@ public class Language {
     public string MAIN = "Main";
     public string BATSMEN = "Batsmen";
     public string BOWLERS = "Bowlers";
-    public string CAPTION = "Captain";
+    public string CAPTAIN = "Captain";
     public string ALL = "All";
     public string UNLOCK = "Unlock";
     public string PACKS = "Pack";
@@ -32,11 +32,11 @@ public class Language {
     public string UNLOCK_ALL_MAIN_PACK = "You have played all the free levels. Unlock the whole main pack?";
     public string UNLOCK_ALL_BATSMEN_PACK = "You have played all the free levels. Unlock the whole batsmen pack?";
     public string UNLOCK_ALL_BOWLERS_PACK = "You have played all the free levels. Unlock the whole bowlers pack?";
-    public string UNLOCK_ALL_CAPTION_PACK = "You have played all the free levels. Unlock the whole captain pack?";
+    public string UNLOCK_ALL_CAPTAIN_PACK = "You have played all the free levels. Unlock the whole captain pack?";
     public string UNLOCK_MAIN_PACK = "Unlock main pack";
     public string UNLOCK_BATSMEN_PACK = "Unlock batsmen pack";
     public string UNLOCK_BOWLER_PACK = "Unlock bowlers pack";
-    public string UNLOCK_CAPTION_PACK = "Unlock captain pack";
+    public string UNLOCK_CAPTAIN_PACK = "Unlock captain pack";
     public string UNLOCK_ALL_PACKS = "Unlock all packs";
 
     // "%" is replaced with the pack's name while checking, "%s" while downloading.

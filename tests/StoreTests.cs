@@ -55,7 +55,7 @@ public class StoreTests : GameTest
         foreach (string item in new[] { "MainPack", "GoalKeeperPack", "MidFielderPack", "StrikerPack", "UnlockAllPacks", "20HintsPack", "50HintsPack", "100HintsPack" })
             Do("click " + MENU_STORE + item, "click " + MENU_STORE + "ConfirmationContent/YesBtn");
         Assert.Equal(new[] { GameManager.COMPLETE_IN_APP_PRODUCT_ID, GameManager.UNLOCK_BATSMEN_PACK, GameManager.UNLOCK_BOWLER_PACK,
-            GameManager.UNLOCK_CAPTION_PACK, GameManager.UNLOCK_ALL_PACKS, GameManager.HINT_PRODUCT_ID, GameManager.HINT_50_PRODUCT_ID,
+            GameManager.UNLOCK_CAPTAIN_PACK, GameManager.UNLOCK_ALL_PACKS, GameManager.HINT_PRODUCT_ID, GameManager.HINT_50_PRODUCT_ID,
             GameManager.HINT_100_PRODUCT_ID }, asked);
     }
 
@@ -81,7 +81,7 @@ public class StoreTests : GameTest
         Do("click GameMenuContent/StoreBtn");
         Assert.True(GreyedOut("MainPack") && GreyedOut("MidFielderPack"));
         Assert.False(GreyedOut("StrikerPack") || GreyedOut("UnlockAllPacks"));
-        Unibiller.CompletePurchase(GameManager.UNLOCK_CAPTION_PACK);
+        Unibiller.CompletePurchase(GameManager.UNLOCK_CAPTAIN_PACK);
         Do("wait 0.5");
         Assert.True(GreyedOut("StrikerPack") && GreyedOut("UnlockAllPacks"));
     }
