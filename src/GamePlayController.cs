@@ -705,7 +705,7 @@ public class GamePlayController : MonoBehaviour {
 		}
 	}
 
-	public void OnGamePlayOtpSelection(string selectedOpt)
+	public void OnGamePlayOptSelection(string selectedOpt)
 	{
 		Debug.Log ("Selected option name is " + selectedOpt);
 

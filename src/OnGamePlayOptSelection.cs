@@ -7,6 +7,6 @@ public class OnGamePlayOptSelection : MonoBehaviour {
 	{
 		// Needs the GamePlayController two levels up; the object's name identifies which option
 		// was tapped.
-		transform.parent.parent.GetComponent<GamePlayController>().OnGamePlayOtpSelection(name);
+		transform.parent.parent.GetComponent<GamePlayController>().OnGamePlayOptSelection(name);
 	}
 }
