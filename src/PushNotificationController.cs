@@ -3,9 +3,6 @@ using System.Collections.Generic;
 
 public class PushNotificationController : MonoBehaviour {
 
-    public PushNotificationController() {
-    }
-
     private void Start() {
         // The IDs must be replaced with real values for OneSignal to register the device.
         OneSignal.Init ("ONESIGNAL_APP_ID", "GOOGLE_PROJECT_NUMBER", HandleNotification);
